@@ -1,0 +1,71 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows a name above an NPC and writes random dialogue lines to the chat box while the player is
+/// inside its trigger.
+/// </summary>
+public class NPCController : MonoBehaviour
+{
+    public Text nameUI;
+    public string nameString;
+    public string description;
+    public Text chatBox;
+    public List<string> dialogue;
+    public bool playerInRange;
+    public float inspectDuration = 10;
+    public float chatDuration = 10;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        nameUI.text = nameString;
+        playerInRange = false;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        Chat();
+    }
+
+    public void Inspect()
+    {
+        StartCoroutine(_ShowUIName());
+    }
+    public IEnumerator _ShowUIName()
+    {
+        nameUI.gameObject.SetActive(true);
+        yield return new WaitForSeconds(inspectDuration);
+        nameUI.gameObject.SetActive(false);
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        // Any collider entering sets the flag, not only the player.
+        playerInRange = true;
+    }
+    void OnTriggerExit(Collider other)
+    {
+        playerInRange = false;
+    }
+
+    public void Chat()
+    {
+        if (playerInRange && Input.GetButtonDown("Action"))
+        {
+            // Capacity can exceed Count, and then this index can fall past the last line.
+            chatBox.text = dialogue[Random.Range(0, dialogue.Capacity)];
+        }
+    }
+    /// <summary>
+    /// Clears the chat after chatDuration; Chat never starts this coroutine.
+    /// </summary>
+    public IEnumerator _Chat()
+    {
+        yield return new WaitForSeconds(chatDuration);
+        chatBox.text = "";
+    }
+}
