@@ -113,6 +113,7 @@ namespace UnityEngine
             Input.Reset();
             Application.quitRequested = false;
             SceneManager.Reset();
+            Physics.Reset();
         }
 
         private static List<MonoBehaviour> LiveBehaviours()

@@ -127,6 +127,11 @@ namespace UnityEngine
         // Pairs that touched at the last step, with whether they met as a trigger.
         private static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
 
+        internal static void Reset()
+        {
+            contacts.Clear();
+        }
+
         internal static List<Collider> Colliders()
         {
             List<Collider> found = new List<Collider>();
