@@ -85,10 +85,9 @@ public class EvolutionManager : MonoBehaviour
         if (GameManager.gmSingle.killStats.ContainsKey("DungeonRuns"))
         {
             
-            // Capacity is the list's allocated size, which can be larger than Count; the stage is
-            // also used as an index, so with thresholds {0, 5, 10} stage 1 moves up at 5 runs and
-            // stage 2 at 10.
-            if (currentTownStage < townStageThresholds.Capacity && GameManager.gmSingle.killStats["DungeonRuns"] >= townStageThresholds[currentTownStage])
+            // The stage is also used as an index, so with thresholds {0, 5, 10} stage 1 moves up at
+            // 5 runs and stage 2 at 10.
+            if (currentTownStage < townStageThresholds.Count && GameManager.gmSingle.killStats["DungeonRuns"] >= townStageThresholds[currentTownStage])
             {
                 // At most one stage step per call, even when the counter has already passed
                 // several thresholds.
@@ -102,7 +101,7 @@ public class EvolutionManager : MonoBehaviour
         if (GameManager.gmSingle.killStats.ContainsKey("AbilitiesBought"))
         {
             
-            if (currentVendorBuildingStage < vendorBuildThresholds.Capacity && GameManager.gmSingle.killStats["AbilitiesBought"] >= vendorBuildThresholds[currentVendorBuildingStage])
+            if (currentVendorBuildingStage < vendorBuildThresholds.Count && GameManager.gmSingle.killStats["AbilitiesBought"] >= vendorBuildThresholds[currentVendorBuildingStage])
             {
                 currentVendorBuildingStage++;
             }
@@ -111,7 +110,7 @@ public class EvolutionManager : MonoBehaviour
         if (GameManager.gmSingle.killStats.ContainsKey("InfoUnlocked"))
         {
             
-            if (currentInfoBuildingStage < infoBuildThresholds.Capacity && GameManager.gmSingle.killStats["InfoUnlocked"] >= infoBuildThresholds[currentInfoBuildingStage])
+            if (currentInfoBuildingStage < infoBuildThresholds.Count && GameManager.gmSingle.killStats["InfoUnlocked"] >= infoBuildThresholds[currentInfoBuildingStage])
             {
                 currentInfoBuildingStage++;
             }
@@ -120,7 +119,7 @@ public class EvolutionManager : MonoBehaviour
         if (GameManager.gmSingle.killStats.ContainsKey("EnemiesDefeated"))
         {
             
-            if (currentBGStage < bgThresholds.Capacity && GameManager.gmSingle.killStats["EnemiesDefeated"] >= bgThresholds[currentBGStage])
+            if (currentBGStage < bgThresholds.Count && GameManager.gmSingle.killStats["EnemiesDefeated"] >= bgThresholds[currentBGStage])
             {
                 currentBGStage++;
             }
@@ -242,8 +241,7 @@ public class EvolutionManager : MonoBehaviour
         
 
 
-        // Leaves out the last transform in the array as a candidate.
-        for (int i = 0; i < children.Length-1; i++)
+        for (int i = 0; i < children.Length; i++)
         {
             
             availableHouses.Add(i);

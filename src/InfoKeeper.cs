@@ -43,10 +43,6 @@ public class InfoKeeper : MonoBehaviour
                     if(GameManager.gmSingle.killStats[key] >= inspectsToUnlock)
                     {
                         UnlockInfo(key);
-                        // UnlockInfo already adds one to "InfoUnlocked", so each unlock here
-                        // raises it by two.
-                        GameManager.gmSingle.killStats["InfoUnlocked"]++;
-                        
                     }
                 }
             }

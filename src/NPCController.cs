@@ -56,8 +56,7 @@ public class NPCController : MonoBehaviour
     {
         if (playerInRange && Input.GetButtonDown("Action"))
         {
-            // Capacity can exceed Count, and then this index can fall past the last line.
-            chatBox.text = dialogue[Random.Range(0, dialogue.Capacity)];
+            chatBox.text = dialogue[Random.Range(0, dialogue.Count)];
         }
     }
     /// <summary>

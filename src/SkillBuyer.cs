@@ -2,7 +2,8 @@
  * While the player is in range of this object's NPCController, each of the four action buttons
  * buys the next unbought skill for the matching slot on the PlayerController singleton. A purchase
  * moves the first entry of that slot's not-yet-bought list into its owned list, refreshes the
- * slot's ability display and shows the skill's name and description in the inspect display.
+ * slot's ability display, shows the skill's name and description in the inspect display and
+ * counts the sale in GameManager's "AbilitiesBought".
  * Buttons pressed in the same frame are each handled in order 1 to 4.
  */
 using UnityEngine;
@@ -66,6 +67,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.uiManager.UpdateAbility(1);
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAbasicAttacks[0].nameString + ":" + PlayerController.pcSingle.NAbasicAttacks[0].description);
                         PlayerController.pcSingle.NAbasicAttacks.RemoveAt(0);
+                        GameManager.gmSingle.killStats["AbilitiesBought"]++;
                         
                     }
                     else
@@ -84,6 +86,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.NAspecialAttacks[0].enabled = true;
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAspecialAttacks[0].nameString + ":" + PlayerController.pcSingle.NAspecialAttacks[0].description);
                         PlayerController.pcSingle.NAspecialAttacks.RemoveAt(0);
+                        GameManager.gmSingle.killStats["AbilitiesBought"]++;
                         PlayerController.pcSingle.uiManager.UpdateAbility(2);
                     }
                     else
@@ -98,6 +101,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.NAdefenseUtilities[0].enabled = true;
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAdefenseUtilities[0].nameString + ":" + PlayerController.pcSingle.NAdefenseUtilities[0].description);
                         PlayerController.pcSingle.NAdefenseUtilities.RemoveAt(0);
+                        GameManager.gmSingle.killStats["AbilitiesBought"]++;
                         PlayerController.pcSingle.uiManager.UpdateAbility(3);
                     }
                     else
@@ -112,6 +116,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.NAsupportUtilities[0].enabled = true;
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAsupportUtilities[0].nameString + ":" + PlayerController.pcSingle.NAsupportUtilities[0].description);
                         PlayerController.pcSingle.NAsupportUtilities.RemoveAt(0);
+                        GameManager.gmSingle.killStats["AbilitiesBought"]++;
                         PlayerController.pcSingle.uiManager.UpdateAbility(4);
                     }
                     else
