@@ -217,29 +217,28 @@ namespace UnityEngine
             return new Vector3(rb.Frozen(0) ? 0 : v.x, rb.Frozen(1) ? 0 : v.y, rb.Frozen(2) ? 0 : v.z);
         }
 
-        // Pushes the dynamic body or bodies out along the axis of least overlap that one of them may
-        // move on, and removes their velocity into the contact.
+        // Pushes the dynamic body or bodies out along the axis of least overlap, unless that axis is
+        // frozen for them, and removes their velocity into the contact.
         private static void PushApart(Collider a, Rigidbody ra, Collider b, Rigidbody rb)
         {
             Bounds ba = a.bounds, bb = b.bounds;
-            int axis = -1;
+            int axis = 0;
             float least = float.MaxValue;
             for (int i = 0; i < 3; i++)
             {
                 float overlap = Math.Min(Get(ba.max, i), Get(bb.max, i)) - Math.Max(Get(ba.min, i), Get(bb.min, i));
-                bool movable = (ra != null && !ra.Frozen(i)) || (rb != null && !rb.Frozen(i));
-                if (movable && overlap < least)
+                if (overlap < least)
                 {
                     least = overlap;
                     axis = i;
                 }
             }
-            if (axis < 0 || least <= 0)
+            bool moveA = ra != null && !ra.Frozen(axis), moveB = rb != null && !rb.Frozen(axis);
+            if (least <= 0 || (!moveA && !moveB))
             {
                 return;
             }
             float side = Get(ba.center, axis) >= Get(bb.center, axis) ? 1 : -1;
-            bool moveA = ra != null && !ra.Frozen(axis), moveB = rb != null && !rb.Frozen(axis);
             float shareA = moveA && moveB ? 0.5f : (moveA ? 1 : 0);
             Move(ra, axis, side * least * shareA);
             Move(rb, axis, -side * least * (1 - shareA));
