@@ -259,9 +259,10 @@ public class EvolutionManager : MonoBehaviour
             // Picks a random entry from the remaining indices; Random.Range with ints excludes the
             // upper bound.
             int randomIndex = availableHouses.ElementAt(UnityEngine.Random.Range(0, availableHouses.Count));
-            // A house counts only if its parent stage group is active and the house itself is
-            // still hidden; other picks just loop again.
-            if (children[randomIndex].parent.gameObject.activeSelf && !children[randomIndex].gameObject.activeSelf)
+            // A house (not a stage group, whose name is one or two characters) counts only if its
+            // parent stage group is active and the house itself is still hidden; other picks just
+            // loop again.
+            if (children[randomIndex].name.Length > 2 && children[randomIndex].parent.gameObject.activeSelf && !children[randomIndex].gameObject.activeSelf)
             {
                 
                 children[randomIndex].gameObject.SetActive(true);
