@@ -68,7 +68,7 @@ public class Program
                 }
                 break;
             case "wait _":
-                Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
                 break;
             case "look":
                 Look();
@@ -104,16 +104,6 @@ public class Program
             return;
         }
         Engine.Step();
-    }
-
-    // Runs the frames of the given seconds (as Engine.Run counts them), stopping once the game quits.
-    private static void Wait(float seconds)
-    {
-        long frames = (long)Math.Round(seconds / Engine.frameTime);
-        for (long i = 0; i < frames && !Application.quitRequested; i++)
-        {
-            Engine.Step();
-        }
     }
 
     // Prints what the screen would show.

@@ -82,11 +82,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { stateName = playing.TryGetValue(layerIndex, out Playing p) ? p.state.name : null };
@@ -100,16 +95,6 @@ namespace UnityEngine
         public void SetIKPositionWeight(AvatarIKGoal goal, float value)
         {
             ikWeights[goal] = value;
-        }
-
-        public Vector3 GetIKPosition(AvatarIKGoal goal)
-        {
-            return ikPositions.TryGetValue(goal, out Vector3 position) ? position : Vector3.zero;
-        }
-
-        public float GetIKPositionWeight(AvatarIKGoal goal)
-        {
-            return ikWeights.TryGetValue(goal, out float weight) ? weight : 0;
         }
 
         internal static void StepAll()

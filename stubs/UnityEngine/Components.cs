@@ -34,7 +34,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial = new Material();
         [System.NonSerialized]
         private Material own;

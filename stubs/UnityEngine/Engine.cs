@@ -82,11 +82,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Runs the frames that make up the given seconds of game time.
+        /// Runs the frames that make up the given seconds of game time, or until the game quits.
         /// </summary>
         public static void Run(float seconds)
         {
-            for (int i = 0; i < Math.Round(seconds / frameTime); i++)
+            for (int i = 0; i < Math.Round(seconds / frameTime) && !Application.quitRequested; i++)
             {
                 Step();
             }

@@ -279,7 +279,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }

@@ -13,27 +13,18 @@ namespace UnityEngine
         FreezePositionX = 2,
         FreezePositionY = 4,
         FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public enum CollisionDetectionMode
     {
         Discrete,
-        Continuous,
         ContinuousDynamic
     }
 
     public enum ForceMode
     {
-        Force,
-        Acceleration,
-        Impulse,
-        VelocityChange
+        Acceleration
     }
 
     public class Rigidbody : Component
@@ -47,8 +38,7 @@ namespace UnityEngine
 
         public void AddForce(float x, float y, float z, ForceMode mode)
         {
-            Vector3 force = new Vector3(x, y, z);
-            velocity += mode == ForceMode.Acceleration || mode == ForceMode.Force ? force * Time.deltaTime / (mode == ForceMode.Force ? mass : 1) : force / (mode == ForceMode.Impulse ? mass : 1);
+            velocity += new Vector3(x, y, z) * Time.deltaTime;
         }
 
         internal bool Frozen(int axis)
