@@ -254,20 +254,22 @@ public class EvolutionManager : MonoBehaviour
             children[house].gameObject.SetActive(true);
             availableHouses.Remove(house);
        }
-       while(n>0)
+       // Ends early once every index has been tried, so a town with no hidden house left does not
+       // hang.
+       while(n>0 && availableHouses.Count > 0)
        {
             // Picks a random entry from the remaining indices; Random.Range with ints excludes the
             // upper bound.
             int randomIndex = availableHouses.ElementAt(UnityEngine.Random.Range(0, availableHouses.Count));
+            availableHouses.Remove(randomIndex);
             // A house (not a stage group, whose name is one or two characters) counts only if its
-            // parent stage group is active and the house itself is still hidden; other picks just
-            // loop again.
+            // parent stage group is active and the house itself is still hidden; other picks are
+            // not tried again.
             if (children[randomIndex].name.Length > 2 && children[randomIndex].parent.gameObject.activeSelf && !children[randomIndex].gameObject.activeSelf)
             {
                 
                 children[randomIndex].gameObject.SetActive(true);
                 spawnedHouses.Add(randomIndex);
-                availableHouses.Remove(randomIndex);
                 n--;
 
             }

@@ -128,9 +128,15 @@ public class RuleTests
             .Where(t => t.name.StartsWith("House")).Select(t => t.gameObject).ToList();
         int hidden = houses.Count(h => !h.activeSelf);
 
-        // Without every index as a candidate the loop never ends, so it runs under a time limit.
-        Task spawn = Task.Run(() => Evo.SpawnBuildings(hidden));
+        // Without every index as a candidate, or once no hidden house is left, the loop used never
+        // to end, so it runs under a time limit.
+        Task spawn = Task.Run(() =>
+        {
+            Evo.SpawnBuildings(hidden);
+            Evo.SpawnBuildings(1);
+        });
         Assert.True(await Task.WhenAny(spawn, Task.Delay(5000)) == spawn, "SpawnBuildings did not end");
+        await spawn;
         Assert.All(houses, h => Assert.True(h.activeSelf));
     }
 

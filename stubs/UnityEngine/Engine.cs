@@ -64,7 +64,7 @@ namespace UnityEngine
             SendAll("Update");
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (c.frame < frame && time >= c.resumeAt - 1e-6 && coroutines.Contains(c) && !Advance(c))
+                if (c.frame < frame && time >= c.resumeAt - 1e-6 && !Advance(c))
                 {
                     coroutines.Remove(c);
                 }
