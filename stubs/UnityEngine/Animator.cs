@@ -139,13 +139,7 @@ namespace UnityEngine
             }
             for (int layer = 0; layer < layerCount; layer++)
             {
-                foreach (Component c in gameObject.components.ToArray())
-                {
-                    if (c is MonoBehaviour b && b.live && !Engine.Doomed(b))
-                    {
-                        Engine.Send(b, "OnAnimatorIK", layer);
-                    }
-                }
+                Engine.SendToObject(gameObject, "OnAnimatorIK", layer, true);
             }
         }
     }

@@ -180,14 +180,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Sends a message to every behaviour on an object that is not marked for destruction,
-        /// enabled or not, as Unity does for physics and animation events.
+        /// Sends a message to every behaviour on an object that is not marked for destruction:
+        /// enabled or not, as Unity does for physics and animation events, or live ones only.
         /// </summary>
-        internal static void SendToObject(GameObject go, string message, object arg = null)
+        internal static void SendToObject(GameObject go, string message, object arg = null, bool liveOnly = false)
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (c is MonoBehaviour b && b.awoken && !Doomed(b))
+                if (c is MonoBehaviour b && (liveOnly ? b.live : b.awoken) && !Doomed(b))
                 {
                     Send(b, message, arg);
                 }
@@ -275,31 +275,33 @@ namespace UnityEngine
             }
             if (obj is GameObject go)
             {
-                go.transform.SetParent(null, false);
+                // Detached once destroyed, so the detaching wakes nothing.
                 DestroyTree(go);
+                go.transform.SetParent(null, false);
             }
             else if (obj is Component c && !(c is Transform))
             {
-                if (c is MonoBehaviour b && b.live)
-                {
-                    b.live = false;
-                    Send(b, "OnDisable");
-                }
-                c.destroyed = true;
+                Retire(c);
                 c.gameObject.components.Remove(c);
             }
+        }
+
+        // Sends OnDisable to a live behaviour, then marks the component destroyed.
+        private static void Retire(Component c)
+        {
+            if (c is MonoBehaviour b && b.live)
+            {
+                b.live = false;
+                Send(b, "OnDisable");
+            }
+            c.destroyed = true;
         }
 
         private static void DestroyTree(GameObject go)
         {
             foreach (Component c in go.components)
             {
-                if (c is MonoBehaviour b && b.live)
-                {
-                    b.live = false;
-                    Send(b, "OnDisable");
-                }
-                c.destroyed = true;
+                Retire(c);
             }
             go.destroyed = true;
             objects.Remove(go);
