@@ -131,14 +131,23 @@ public class PlayerTests
         Assert.NotNull(GameObject.Find("ExplodeFX(Clone)"));
     }
 
-    // Fire5 with Wave sends a particle wave that reaches an enemy ahead and hurts it, not the
-    // player.
+    // Fire5 with Wave, bought at the vendor and made active at the trainer, sends a particle wave
+    // from the player's feet that hurts the enemy ahead once (its touch trigger is no second
+    // target), not the player.
     [Fact]
     public void Job17_WaveHurtsTheEnemyItReaches()
     {
-        Play.Dungeon(1);
-        Equip<PlayerSpecialWave>();
+        Play.Town();
+        ToVendor();
+        Play.Press("Action2");
+        Play.Press("Action2");
+        Play.Walk(1, 0, 2);
+        Play.Press("Action2");
+        Assert.True(Play.Player.GetComponent<PlayerSpecialWave>().enabled);
+        GameManager.gmSingle.attackTypes.RemoveAll(a => !(a is EnemyAttackOnTouch));
         EnemyController ec = Play.EnemyAhead(5);
+        Engine.Step();
+        ec.movement.enabled = false;
         Play.Press("Fire5");
         Engine.Run(1);
         Assert.Equal(2 / 3f, ec.healthbar.fillAmount, 3);

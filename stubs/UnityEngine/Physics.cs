@@ -416,7 +416,9 @@ namespace UnityEngine
         public ShapeModule shape { get { return new ShapeModule { system = this }; } }
 
         // While the system lives, its burst is a sphere growing at startSpeed; each collider it
-        // reaches, other than those holding its origin, is reported once to the system's object.
+        // reaches, other than triggers (as in Unity's collision module) and those holding its origin
+        // (on a face, within a hundredth of a unit, counts as held), is reported once to the
+        // system's object.
         internal static void StepAll(List<Collider> colliders)
         {
             foreach (GameObject go in Engine.objects.ToArray())
@@ -438,7 +440,7 @@ namespace UnityEngine
                 Vector3 origin = go.transform.position;
                 foreach (Collider c in colliders)
                 {
-                    if (!ps.reached.Contains(c) && !Object.IsNull(c) && !Engine.Doomed(ps) && !c.bounds.Contains(origin)
+                    if (!ps.reached.Contains(c) && !Object.IsNull(c) && !c.isTrigger && !Engine.Doomed(ps) && Vector3.Distance(c.bounds.ClosestPoint(origin), origin) > 0.01f
                         && Vector3.Distance(c.bounds.ClosestPoint(origin), origin) <= ps.startSpeed * age)
                     {
                         ps.reached.Add(c);
