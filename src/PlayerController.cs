@@ -286,8 +286,8 @@ public class PlayerController : MonoBehaviour
         //React to taking damage
         StartCoroutine(_HitReaction());
 
-        // Health can go below zero; nothing here stops a later hit from calling Die again.
-        if (health <= 0)
+        // Health can go below zero; a player who is already dead does not die again.
+        if (health <= 0 && !dead)
         {
             Die();
         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class RuleTests
@@ -201,6 +202,21 @@ public class RuleTests
             Engine.Step();
         }
         Assert.False(Play.Player.onGround);
+    }
+
+    // A hit on a player already dead and waiting to wake in the Town does not die again.
+    [Fact]
+    public void PlayerDeath_SecondHitPastZeroLoadsTheTownOnce()
+    {
+        Play.Dungeon(1);
+        int townLoads = 0;
+        SceneManager.sceneLoaded += (scene, mode) => townLoads += scene.name == "Town" ? 1 : 0;
+        Play.Player.GetHit(100);
+        Engine.Run(1);
+        Play.Player.GetHit(10);
+        Engine.Run(5);
+        Assert.Equal(1, townLoads);
+        Assert.Equal(1, Gm.killStats["DungeonRuns"]);
     }
 
     [Fact]
