@@ -440,8 +440,12 @@ namespace UnityEngine
                 Vector3 origin = go.transform.position;
                 foreach (Collider c in colliders)
                 {
-                    if (!ps.reached.Contains(c) && !Object.IsNull(c) && !c.isTrigger && !Engine.Doomed(ps) && Vector3.Distance(c.bounds.ClosestPoint(origin), origin) > 0.01f
-                        && Vector3.Distance(c.bounds.ClosestPoint(origin), origin) <= ps.startSpeed * age)
+                    if (ps.reached.Contains(c) || Object.IsNull(c) || c.isTrigger || Engine.Doomed(ps))
+                    {
+                        continue;
+                    }
+                    float gap = Vector3.Distance(c.bounds.ClosestPoint(origin), origin);
+                    if (gap > 0.01f && gap <= ps.startSpeed * age)
                     {
                         ps.reached.Add(c);
                         Engine.SendToObject(go, "OnParticleCollision", c.gameObject);
