@@ -51,6 +51,15 @@ static class Play
     }
 
     /// <summary>
+    /// In the Town, from the spawn, walks to the vendor (side -1) or the trainer (side 1).
+    /// </summary>
+    public static void WalkTo(float side)
+    {
+        Walk(side, 0, 1);
+        Walk(0, 1, 0.9f);
+    }
+
+    /// <summary>
     /// An enemy of the game's own making, standing on the floor at the given distance in front of
     /// the player, with no attack of its own.
     /// </summary>

@@ -138,7 +138,7 @@ public class PlayerTests
     public void Job17_WaveHurtsTheEnemyItReaches()
     {
         Play.Town();
-        ToVendor();
+        Play.WalkTo(-1);
         Play.Press("Action2");
         Play.Press("Action2");
         Play.Walk(1, 0, 2);
@@ -261,7 +261,7 @@ public class PlayerTests
     {
         Play.Town();
         PlayerController pc = Play.Player;
-        ToVendor();
+        Play.WalkTo(-1);
         Play.Press("Action2");
         Assert.Equal("Explode:Damages enemies around the player", pc.uiManager.inspectDisplay.text);
         Assert.True(pc.GetComponent<PlayerSpecialExplode>().enabled);
@@ -285,7 +285,7 @@ public class PlayerTests
     {
         Play.Town();
         PlayerController pc = Play.Player;
-        ToVendor();
+        Play.WalkTo(-1);
         Play.Press("Action1");
         Play.Walk(1, 0, 2);
         Play.Press("Action1");
@@ -307,7 +307,7 @@ public class PlayerTests
         Text chat = vendor.chatBox;
         Play.Press("Action");
         Assert.Equal("", chat.text);
-        ToVendor();
+        Play.WalkTo(-1);
         Play.Press("Action");
         Assert.Contains(chat.text, vendor.dialogue);
         Assert.Equal("Vendor", vendor.nameUI.text);
@@ -371,12 +371,6 @@ public class PlayerTests
     }
 
     // From the Town's spawn into the vendor's range.
-    private static void ToVendor()
-    {
-        Play.Walk(-1, 0, 1);
-        Play.Walk(0, 1, 0.9f);
-    }
-
     // The skill bought into its slot and made the slot's only active one, as the vendor and the
     // trainer do.
     private static void Equip<T>() where T : PlayerAttacksBase

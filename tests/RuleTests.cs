@@ -25,13 +25,6 @@ public class RuleTests
         return parent.GetComponentsInChildren<Transform>(true).First(t => t.name == stage).gameObject.activeSelf;
     }
 
-    // In the Town, walks to the vendor (side -1) or the trainer (side 1).
-    static void WalkTo(float side)
-    {
-        Play.Walk(side, 0, 1);
-        Play.Walk(0, 1, 0.9f);
-    }
-
     [Theory]
     [InlineData(40, 2, 1)]
     [InlineData(50, 2, 3)]
@@ -57,7 +50,7 @@ public class RuleTests
     public void SkillBuyer_SellsOnlyWithPointsAndStock_CountingEachSale()
     {
         Play.Town(1);
-        WalkTo(-1);
+        Play.WalkTo(-1);
         Play.Player.skillPoints = 60;
         Play.Press("Action2");
         Assert.Equal("You need 40 more skill points to buy a skill!", Ui.inspectDisplay.text);
@@ -84,7 +77,7 @@ public class RuleTests
         Npc<SkillBuyer>("Vendor").BuySkill(2);
         Npc<SkillBuyer>("Vendor").BuySkill(2);
         List<PlayerAttacksBase> slot = Play.Player.specialAttacks;
-        WalkTo(1);
+        Play.WalkTo(1);
 
         Play.Press("Action2");
         Assert.Equal(new[] { false, true }, slot.Select(s => s.enabled));
@@ -145,7 +138,7 @@ public class RuleTests
     public void NpcChat_PicksOnlyRealLines()
     {
         Play.Town(1);
-        WalkTo(-1);
+        Play.WalkTo(-1);
         NPCController vendor = Npc<NPCController>("Vendor");
         for (int i = 0; i < 20; i++)
         {
