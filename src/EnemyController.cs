@@ -66,10 +66,9 @@ public class EnemyController : MonoBehaviour
         
         StartCoroutine(_HitReaction());
         
-        if(health <= 0)
+        // Only the hit that takes health to 0 or below starts _Die, so EnemyDead is called once.
+        if(health <= 0 && health + damage > 0)
         {
-            // Hits after death still start _Die again, which calls EnemyDead once more for each
-            // hit.
             StartCoroutine(_Die());
         }
     }
