@@ -57,10 +57,11 @@ public class NPCController : MonoBehaviour
         if (playerInRange && Input.GetButtonDown("Action"))
         {
             chatBox.text = dialogue[Random.Range(0, dialogue.Count)];
+            StartCoroutine(_Chat());
         }
     }
     /// <summary>
-    /// Clears the chat after chatDuration; Chat never starts this coroutine.
+    /// Clears the chat after chatDuration; Chat starts it when it writes a line.
     /// </summary>
     public IEnumerator _Chat()
     {

@@ -298,7 +298,8 @@ public class PlayerTests
         Assert.False(pc.GetComponent<PlayerAttackThrow>().enabled);
     }
 
-    // Action says nothing out of range; next to the vendor it writes one of its lines.
+    // Action says nothing out of range; next to the vendor it writes one of its lines, cleared
+    // after chatDuration.
     [Fact]
     public void Job24_NpcChatsInRange()
     {
@@ -311,6 +312,10 @@ public class PlayerTests
         Play.Press("Action");
         Assert.Contains(chat.text, vendor.dialogue);
         Assert.Equal("Vendor", vendor.nameUI.text);
+        Engine.Run(vendor.chatDuration - 1);
+        Assert.Contains(chat.text, vendor.dialogue);
+        Engine.Run(2);
+        Assert.Equal("", chat.text);
     }
 
     // The keeper unlocks only the counters that reached 1 (none before a kill) and writes them
@@ -351,7 +356,8 @@ public class PlayerTests
         Play.Dungeon(1);
         GameObject catcher = GameManager.gmSingle.mapGen.currentFloor;
         Assert.True(catcher.activeSelf);
-        EnemyController ec = GameManager.gmSingle.toKill[0];
+        // A Touch enemy's trigger box enters the catcher with its body; one kill is counted.
+        EnemyController ec = GameManager.gmSingle.toKill.Find(e => e.attack is EnemyAttackOnTouch);
         ec.transform.position = catcher.transform.position;
         Engine.Run(0.5f);
         Assert.True(ec == null);
