@@ -2,8 +2,8 @@
  * While the player is in range of this object's NPCController, each of the four action buttons
  * buys the next unbought skill for the matching slot on the PlayerController singleton. A purchase
  * moves the first entry of that slot's not-yet-bought list into its owned list, refreshes the
- * slot's ability display, shows the skill's name and description in the inspect display and
- * counts the sale in GameManager's "AbilitiesBought".
+ * slot's ability display, shows the skill's name and description in the inspect display, counts
+ * the sale in GameManager's "AbilitiesBought" and takes skillPointsCost from the player's points.
  * Buttons pressed in the same frame are each handled in order 1 to 4.
  */
 using UnityEngine;
@@ -11,8 +11,8 @@ using UnityEngine;
 public class SkillBuyer : MonoBehaviour {
 
     /// <summary>
-    /// Skill points the player must hold to buy; with the default 100, holding 60 points fails and
-    /// holding 100 succeeds.
+    /// Skill points the player must hold to buy, taken at each sale; with the default 100, holding
+    /// 60 points fails and holding 100 succeeds.
     /// </summary>
     public int skillPointsCost = 100;
 
@@ -68,6 +68,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAbasicAttacks[0].nameString + ":" + PlayerController.pcSingle.NAbasicAttacks[0].description);
                         PlayerController.pcSingle.NAbasicAttacks.RemoveAt(0);
                         GameManager.gmSingle.killStats["AbilitiesBought"]++;
+                        PlayerController.pcSingle.skillPoints -= skillPointsCost;
                         
                     }
                     else
@@ -87,6 +88,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAspecialAttacks[0].nameString + ":" + PlayerController.pcSingle.NAspecialAttacks[0].description);
                         PlayerController.pcSingle.NAspecialAttacks.RemoveAt(0);
                         GameManager.gmSingle.killStats["AbilitiesBought"]++;
+                        PlayerController.pcSingle.skillPoints -= skillPointsCost;
                         PlayerController.pcSingle.uiManager.UpdateAbility(2);
                     }
                     else
@@ -102,6 +104,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAdefenseUtilities[0].nameString + ":" + PlayerController.pcSingle.NAdefenseUtilities[0].description);
                         PlayerController.pcSingle.NAdefenseUtilities.RemoveAt(0);
                         GameManager.gmSingle.killStats["AbilitiesBought"]++;
+                        PlayerController.pcSingle.skillPoints -= skillPointsCost;
                         PlayerController.pcSingle.uiManager.UpdateAbility(3);
                     }
                     else
@@ -117,6 +120,7 @@ public class SkillBuyer : MonoBehaviour {
                         PlayerController.pcSingle.uiManager.UpdateInspectDisplay(PlayerController.pcSingle.NAsupportUtilities[0].nameString + ":" + PlayerController.pcSingle.NAsupportUtilities[0].description);
                         PlayerController.pcSingle.NAsupportUtilities.RemoveAt(0);
                         GameManager.gmSingle.killStats["AbilitiesBought"]++;
+                        PlayerController.pcSingle.skillPoints -= skillPointsCost;
                         PlayerController.pcSingle.uiManager.UpdateAbility(4);
                     }
                     else

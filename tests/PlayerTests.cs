@@ -254,8 +254,8 @@ public class PlayerTests
         Assert.Equal("No more flask charges, refil in town", pc.uiManager.inspectDisplay.text);
     }
 
-    // Next to the vendor, Action2 buys Explode then Wave, then finds none left; short of points,
-    // Action1 buys nothing.
+    // Next to the vendor, Action2 buys Explode for 100 points, then Wave, then finds none left;
+    // short of points, Action1 buys nothing.
     [Fact]
     public void Job22_VendorSellsTheNextSkillOfASlot()
     {
@@ -269,6 +269,7 @@ public class PlayerTests
         Assert.True(pc.uiManager.ability2.gameObject.activeSelf);
         Assert.Equal("ExplodeIcon", pc.uiManager.ability2.sprite.name);
         Assert.Equal(1, GameManager.gmSingle.killStats["AbilitiesBought"]);
+        Assert.Equal(9899, pc.skillPoints);
         Play.Press("Action2");
         Assert.StartsWith("Wave:", pc.uiManager.inspectDisplay.text);
         Play.Press("Action2");

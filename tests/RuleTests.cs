@@ -56,13 +56,14 @@ public class RuleTests
         Assert.Equal("You need 40 more skill points to buy a skill!", Ui.inspectDisplay.text);
         Assert.Equal(2, Play.Player.NAspecialAttacks.Count);
 
-        Play.Player.skillPoints = 100;
+        Play.Player.skillPoints = 500;
         foreach (string button in new[] { "Action1", "Action2", "Action3", "Action4", "Action1" })
         {
             Play.Press(button);
         }
 
         Assert.Equal("No more skills to buy", Ui.inspectDisplay.text);
+        Assert.Equal(100, Play.Player.skillPoints);
         Assert.Equal(4, Gm.killStats["AbilitiesBought"]);
         Assert.Equal(1, Evo.currentVendorBuildingStage);
         Evo.CheckDictionary();
