@@ -51,11 +51,11 @@ public class PlayerUtilityHeal : PlayerAttacksBase
 
     private IEnumerator _Heal()
     {
-        // Adds a tenth of max every 0.2 s until full, e.g. 35 climbs to 105; the last step can
-        // overshoot max, as it is not clamped.
+        // Adds a tenth of max every 0.2 s until full, e.g. 35 climbs to 100; the last step stops
+        // at max.
         while (PlayerController.pcSingle.health < PlayerController.pcSingle.maxHealth)
         {
-            PlayerController.pcSingle.health += PlayerController.pcSingle.maxHealth / 10f;
+            PlayerController.pcSingle.health = Mathf.Min(PlayerController.pcSingle.health + PlayerController.pcSingle.maxHealth / 10f, PlayerController.pcSingle.maxHealth);
             PlayerController.pcSingle.uiManager.UpdateHealth();
             yield return new WaitForSeconds(.2f);
         }

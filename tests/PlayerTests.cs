@@ -210,7 +210,7 @@ public class PlayerTests
         Assert.Equal(Color.white, icon.color);
     }
 
-    // Fire4 with Heal asks for more kills; after two kills it heals a tenth every 0.2 s to full.
+    // Fire4 with Heal asks for more kills; after two kills it heals a tenth every 0.2 s, up to full.
     [Fact]
     public void Job20_HealNeedsKillsThenHealsOverTime()
     {
@@ -222,11 +222,11 @@ public class PlayerTests
         Assert.Equal(Color.gray, pc.uiManager.ability4.color);
         GameManager.gmSingle.toKill[1].GetHit(30);
         GameManager.gmSingle.toKill[0].GetHit(30);
-        pc.GetHit(50);
+        pc.GetHit(45);
         Engine.Run(0.5f);
         Assert.Equal(Color.white, pc.uiManager.ability4.color);
         Play.Press("Fire4");
-        Assert.Equal(60, pc.health);
+        Assert.Equal(65, pc.health);
         Engine.Run(1);
         Assert.Equal(100, pc.health);
         Assert.Equal(1, pc.uiManager.health.fillAmount);

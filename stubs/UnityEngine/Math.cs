@@ -289,6 +289,11 @@ namespace UnityEngine
         {
             return f < 0 ? 0 : (f > 1 ? 1 : f);
         }
+
+        public static float Min(float a, float b)
+        {
+            return Math.Min(a, b);
+        }
     }
 
     public struct Ray
