@@ -51,9 +51,9 @@ public class PlayerAttackSlash : PlayerAttacksBase
     /// </summary>
     public void SlashAttack()
     {
-        // Physics.OverlapBox takes half extents, so the box queried is twice the hitbox's local
-        // scale in each axis and ignores its rotation.
-        Collider[] hitColliders = Physics.OverlapBox(slashBox.transform.position, slashBox.transform.localScale);
+        // Physics.OverlapBox takes half extents, so the hitbox's local scale is halved, and the box is
+        // turned with the hitbox.
+        Collider[] hitColliders = Physics.OverlapBox(slashBox.transform.position, slashBox.transform.localScale / 2, slashBox.transform.rotation);
 
         foreach (var hitCollider in hitColliders)
         {

@@ -79,13 +79,16 @@ public class PlayerTests
         Assert.InRange(pc.transform.position.z, -0.1f, 0.1f);
     }
 
-    // Fire1 swings: the trail shows during the swing and the slash box takes 15 of the enemy's 30.
+    // Fire1 swings: the trail shows during the swing and the slash box takes 15 of the enemy's 30;
+    // an enemy just beside the unit box is not hit.
     [Fact]
     public void Job14_SlashHitsEnemiesInTheBox()
     {
         Play.Dungeon(1);
         EnemyController near = Play.EnemyAhead(1.5f);
         EnemyController far = Play.EnemyAhead(5);
+        EnemyController beside = Play.EnemyAhead(1.5f);
+        beside.transform.position += Play.Player.transform.rotation * new Vector3(1.3f, 0, 0);
         Transform[] parts = Play.Player.GetComponentsInChildren<Transform>(true);
         GameObject trail = System.Array.Find(parts, t => t.name == "HitTrailRight").gameObject;
         Play.Press("Fire1");
@@ -95,6 +98,7 @@ public class PlayerTests
         Assert.False(trail.activeSelf);
         Assert.Equal(0.5f, near.healthbar.fillAmount, 3);
         Assert.Equal(1, far.healthbar.fillAmount);
+        Assert.Equal(1, beside.healthbar.fillAmount);
     }
 
     // With Throw in slot 1, Fire1 throws a projectile from the hand along the camera's aim; it

@@ -64,11 +64,15 @@ namespace UnityEngine
         // The world box that encloses a local box of the given centre and half size, rotated and scaled.
         protected Bounds WorldBox(Vector3 center, Vector3 half)
         {
-            half = Vector3.Scale(half, transform.lossyScale);
-            Quaternion q = transform.rotation;
+            return Enclosing(transform.TransformPoint(center), Vector3.Scale(half, transform.lossyScale), transform.rotation);
+        }
+
+        // The axis-aligned box that encloses a box of the given centre, half size and rotation.
+        internal static Bounds Enclosing(Vector3 center, Vector3 half, Quaternion q)
+        {
             Vector3 ax = q * new Vector3(half.x, 0, 0), ay = q * new Vector3(0, half.y, 0), az = q * new Vector3(0, 0, half.z);
             Vector3 extents = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
-            return new Bounds(transform.TransformPoint(center), extents * 2);
+            return new Bounds(center, extents * 2);
         }
     }
 
@@ -286,7 +290,13 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
         {
-            Bounds box = new Bounds(center, halfExtents * 2);
+            return OverlapBox(center, halfExtents, Quaternion.identity);
+        }
+
+        // A turned box is tested as the box that encloses it.
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation)
+        {
+            Bounds box = Collider.Enclosing(center, halfExtents, orientation);
             return Colliders().FindAll(c => c.bounds.Intersects(box)).ToArray();
         }
 
