@@ -107,6 +107,7 @@ public static class Scenes
         proj.AddComponent<Rigidbody>().useGravity = false;
         projectile = proj.AddComponent<BasicProjectile>();
         projectile.explosion = projectileExplosion;
+        projectile.speed = 16.7f;
 
         blockShield = Cube("BlockShield", holder, Vector3.zero, new Vector3(2, 2, 0.3f));
         blockShield.AddComponent<ShieldRepel>();

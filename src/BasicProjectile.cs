@@ -30,9 +30,8 @@ public class BasicProjectile : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Velocity is scaled by deltaTime, so at 60 fps a speed of 1000 gives about 16.7 units per
-        // second, and the speed changes with frame rate.
-        rb.velocity = direction * speed * Time.deltaTime;
+        // Speed is in units per second, the same at any frame rate.
+        rb.velocity = direction * speed;
         
         if(duration > 10)
         {
@@ -55,12 +54,13 @@ public class BasicProjectile : MonoBehaviour
 
     public IEnumerator _Explode()
     {
+        // The collider is turned off, so the projectile hits and explodes only once.
+        GetComponent<Collider>().enabled = false;
         ParticleSystem expl = Instantiate(explosion, this.gameObject.transform.position, Quaternion.identity);
         
         // The particle object lives as long as its start lifetime, read at time 0.
         Destroy(expl.gameObject, expl.main.startLifetime.Evaluate(0));
-        // The projectile stays until the explosion's duration has passed, so it can collide again
-        // and start more explosions.
+        // The projectile stays until the explosion's duration has passed.
         yield return new WaitForSeconds(explosion.main.duration);
         Destroy(this.gameObject);
         

@@ -102,13 +102,14 @@ public class PlayerTests
     }
 
     // With Throw in slot 1, Fire1 throws a projectile from the hand along the camera's aim; it
-    // hurts the enemy it meets and explodes.
+    // hurts the enemy it meets and explodes, and does not go on to the enemy behind.
     [Fact]
     public void Job15_ThrowHitsTheEnemyAimedAt()
     {
         Play.Dungeon(1);
         Equip<PlayerAttackThrow>();
         EnemyController ec = Play.EnemyAhead(6);
+        EnemyController behind = Play.EnemyAhead(7.5f);
         Play.Press("Fire1");
         Engine.Run(0.3f);
         GameObject proj = GameObject.Find("Projectile(Clone)");
@@ -116,6 +117,7 @@ public class PlayerTests
         Assert.InRange(proj.transform.position.x, 0.1f, 1);
         Engine.Run(0.5f);
         Assert.Equal(0.5f, ec.healthbar.fillAmount, 3);
+        Assert.Equal(1, behind.healthbar.fillAmount);
         Assert.NotNull(GameObject.Find("ProjectileExplosion(Clone)"));
         Assert.False(Play.Player.GetComponent<PlayerAttackSlash>().enabled);
     }
