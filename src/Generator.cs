@@ -208,7 +208,8 @@ public class Generator : MonoBehaviour
         queue.Sort((d1, d2) => d1.Value.CompareTo(d2.Value));
 
         List<int> visited = new List<int>();
-        visited.Add(queue[0].Key.x);
+        // With one cluster or none there is no pair, and cluster 0 starts the tree.
+        visited.Add(queue.Count > 0 ? queue[0].Key.x : 0);
         while(visited.Count < clusters.Count)
         {
             for(int i = 0; i < queue.Count; i++)
@@ -235,8 +236,12 @@ public class Generator : MonoBehaviour
                 }
             }
         }
-        // One extra link joins the shortest remaining pair, adding a loop to the tree.
-        ConnectClusters(clusters[queue[0].Key.y], clusters[queue[0].Key.x]);
+        // One extra link joins the shortest remaining pair, if one is left, adding a loop to the
+        // tree.
+        if (queue.Count > 0)
+        {
+            ConnectClusters(clusters[queue[0].Key.y], clusters[queue[0].Key.x]);
+        }
 
         Debug.Log("Spanning tree done");
 

@@ -213,6 +213,25 @@ public class RuleTests
         Assert.Equal(1, Gm.killStats["DungeonRuns"]);
     }
 
+    // With one cluster there is no pair to join, with two only the one the tree takes; the map is
+    // still finished, its area stored and the player lands in a battle.
+    [Theory]
+    [InlineData(3, 1, 0)]
+    [InlineData(6, 2, 1)]
+    public void Generator_FinishesWithOneOrTwoClusters(int roomSpawns, int clusters, int walkways)
+    {
+        Play.Town(2);
+        Gm.ChangeScene("Dungeon");
+        Engine.Step();
+        Generator gen = Object.FindObjectOfType<Generator>();
+        gen.roomSpawns = roomSpawns;
+        Engine.Run(10);
+        Assert.Equal(clusters, gen.clusters.Count);
+        Assert.Equal(walkways, GameObject.Find("Map").GetComponentsInChildren<Transform>(true).Count(t => t.name == "walkway"));
+        Assert.True(gen.averageSpawnableArea > 0);
+        Assert.True(Play.Player.onGround && Gm.toKill.Count > 0);
+    }
+
     [Fact]
     public void Generator_WalkwaysJoinEveryCluster()
     {
