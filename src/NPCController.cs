@@ -44,12 +44,18 @@ public class NPCController : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Any collider entering sets the flag, not only the player.
-        playerInRange = true;
+        // Only the player sets or clears the flag.
+        if (other.gameObject.tag == "Player")
+        {
+            playerInRange = true;
+        }
     }
     void OnTriggerExit(Collider other)
     {
-        playerInRange = false;
+        if (other.gameObject.tag == "Player")
+        {
+            playerInRange = false;
+        }
     }
 
     public void Chat()

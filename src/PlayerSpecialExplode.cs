@@ -43,9 +43,8 @@ public class PlayerSpecialExplode : PlayerAttacksBase
     public void Explode()
     {
         ParticleSystem particles = Instantiate(explosionFX, PlayerController.pcSingle.transform.position, Quaternion.identity);
-        // Destroy here removes the ParticleSystem component after its main duration, not the
-        // spawned GameObject.
-        Destroy(particles, explosionFX.main.duration);
+        // The spawned explosion is removed after its main duration.
+        Destroy(particles.gameObject, explosionFX.main.duration);
 
         // The sphere radius is used unscaled, so scaling the hitbox object does not widen the
         // blast.

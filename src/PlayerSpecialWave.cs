@@ -44,7 +44,7 @@ public class PlayerSpecialWave : PlayerAttacksBase
 
         // The lifetime is evaluated at time 0, so a curve-driven start lifetime uses only its
         // first value.
-        Destroy(particles, wave.main.startLifetime.Evaluate(0f));
+        Destroy(particles.gameObject, wave.main.startLifetime.Evaluate(0f));
     }
 
 }
