@@ -55,9 +55,9 @@ public class PlayerUtilityBlock : PlayerAttacksBase
             point = ray.origin + ray.direction * 5.5f;
             if (blockShieldInstance != null)
             {
-                // Facing from the aim point back toward rotationOrigin keeps the shield's front
-                // turned away from the player.
-                Vector3 dir = (rotationOrigin.position - point).normalized;
+                // Facing from rotationOrigin toward the aim point keeps the shield's front turned
+                // away from the player, as it was spawned.
+                Vector3 dir = (point - rotationOrigin.position).normalized;
                 blockShieldInstance.transform.SetPositionAndRotation(point, Quaternion.LookRotation(dir));
             }
         }
