@@ -51,7 +51,7 @@ public class PlayerAttackSlash : PlayerAttacksBase
     /// </summary>
     public void SlashAttack()
     {
-        // Physics.OverlapBox takes half extents, so the hitbox's local scale is halved, and the box is
+        // Physics.OverlapBox takes half extents, so the hitbox's local scale is halved; the box is
         // turned with the hitbox.
         Collider[] hitColliders = Physics.OverlapBox(slashBox.transform.position, slashBox.transform.localScale / 2, slashBox.transform.rotation);
 
