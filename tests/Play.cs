@@ -60,6 +60,14 @@ static class Play
     }
 
     /// <summary>
+    /// The dungeon's walkways, shown or hidden.
+    /// </summary>
+    public static Transform[] Walkways()
+    {
+        return System.Array.FindAll(GameObject.Find("Map").GetComponentsInChildren<Transform>(true), t => t.name == "walkway");
+    }
+
+    /// <summary>
     /// An enemy of the game's own making, standing on the floor at the given distance in front of
     /// the player, with no attack of its own.
     /// </summary>

@@ -227,7 +227,7 @@ public class RuleTests
         gen.roomSpawns = roomSpawns;
         Engine.Run(10);
         Assert.Equal(clusters, gen.clusters.Count);
-        Assert.Equal(walkways, GameObject.Find("Map").GetComponentsInChildren<Transform>(true).Count(t => t.name == "walkway"));
+        Assert.Equal(walkways, Play.Walkways().Length);
         Assert.True(gen.averageSpawnableArea > 0);
         Assert.True(Play.Player.onGround && Gm.toKill.Count > 0);
     }
@@ -239,8 +239,7 @@ public class RuleTests
         List<List<Generator.Room>> clusters = Gm.mapGen.clusters;
         Dictionary<string, Generator.Room> rooms = clusters.SelectMany(c => c).ToDictionary(r => r.floor.name);
         List<int> joined = new List<int> { 0 };
-        Transform[] walkways = GameObject.Find("Map").GetComponentsInChildren<Transform>(true)
-            .Where(t => t.name == "walkway").ToArray();
+        Transform[] walkways = Play.Walkways();
         Assert.True(clusters.Count > 1);
 
         for (bool grew = true; grew;)

@@ -96,7 +96,7 @@ public class WorldTests
         }
         Assert.Equal(rooms.Count, gen.clusters.Sum(c => c.Count));
         Assert.Equal(gen.clusters.Count - 1, gen.clusters.Count(c => c.All(r => r.floor.GetComponent<NotifyPlayerEnter>() != null && r.floor.GetComponent<NotifyPlayerEnter>().cluster == c)));
-        Assert.Equal(gen.clusters.Count, GameObject.Find("Map").GetComponentsInChildren<Transform>(true).Count(t => t.name == "walkway"));
+        Assert.Equal(gen.clusters.Count, Play.Walkways().Length);
         Assert.Equal(gen.clusters.Average(c => c.Sum(r => r.floor.transform.localScale.x * r.floor.transform.localScale.z)), gen.averageSpawnableArea, 2);
         Assert.Null(GameObject.Find("MainCamera"));
         Assert.Equal(1, gm.currentDifficulty);
@@ -116,7 +116,7 @@ public class WorldTests
         Assert.All(cluster, r => Assert.Null(r.floor.GetComponent<NotifyPlayerEnter>()));
         Assert.Equal(4, GameObject.Find("CurrentWalls").GetComponentsInChildren<Transform>().Count(t => t.name == "Wall"));
         Assert.Contains(gm.mapGen.rooms, r => !cluster.Contains(r) && !r.floor.activeSelf);
-        Assert.Contains(GameObject.Find("Map").GetComponentsInChildren<Transform>(true), t => t.name == "walkway" && !t.gameObject.activeSelf);
+        Assert.Contains(Play.Walkways(), t => !t.gameObject.activeSelf);
         Assert.Same(cluster, GameObject.Find("UnderFloor").GetComponent<DungeonUnderFloorScript>().cluster);
         Assert.True(cluster.Sum(r => r.floor.transform.localScale.x * r.floor.transform.localScale.z) > 1.5f * gm.mapGen.averageSpawnableArea);
         Assert.Equal(3, gm.toKill.Count);
@@ -197,7 +197,7 @@ public class WorldTests
         Assert.Null(GameObject.Find("CurrentWalls"));
         Assert.Null(GameObject.Find("UnderFloor"));
         Assert.All(gm.mapGen.rooms, r => Assert.True(r.floor.activeSelf));
-        Assert.All(GameObject.Find("Map").GetComponentsInChildren<Transform>(true).Where(t => t.name == "walkway"), t => Assert.True(t.gameObject.activeSelf));
+        Assert.All(Play.Walkways(), t => Assert.True(t.gameObject.activeSelf));
     }
 
     private static float FlatDistance(Vector3 a, Vector3 b)
