@@ -70,7 +70,7 @@ public class Generator : MonoBehaviour
             r.floor.transform.localScale = new Vector3(Random.Range(1, 41), 20, Random.Range(1, 41));
             // Light, heavily damped bodies locked to Y and with no rotation push overlapping boxes
             // apart sideways during the first wait.
-            Rigidbody rigid = r.floor.AddComponent(typeof(Rigidbody)) as Rigidbody;
+            Rigidbody rigid = r.floor.AddComponent<Rigidbody>();
             rigid.mass = 0.1f;
             rigid.drag = 10f;
             rigid.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotation;
@@ -103,7 +103,7 @@ public class Generator : MonoBehaviour
         yield return new WaitForSecondsRealtime(2);
         // Destroy takes effect at the end of the frame, so the entries destroyed above are only
         // null after the wait and can be pruned then.
-        rooms.RemoveAll(delegate (Room Room) { return Room.floor == null; });
+        rooms.RemoveAll(delegate (Room room) { return room.floor == null; });
         Debug.Log("Selection done");
 
         //flatten
