@@ -72,7 +72,7 @@ public class PlayerUtilityShield : PlayerAttacksBase
         if(cooldownTime <= 0)
         {
             PlayerController.pcSingle.uiManager.ability3.color = Color.white;
-        }else if (cooldownTime >= 5f)
+        }else if (cooldownTime >= maxTime)
         {
             anim.SetBool("shieldHold", false);
             PlayerController.pcSingle.uiManager.ability3.color = Color.black;
